@@ -1,6 +1,5 @@
 using Library.Properties;
 using System.Data.SqlTypes;
-using Thesycon.DeviceIoControl.Cs;
 namespace Library.Model
 {
     /// <summary>

@@ -1,9 +1,7 @@
 using Library.Enumeration;
 using Library.Interface;
 using Library.Model;
-using Library.Service;
 using MyNetLibrary.ViewModel;
-using NahimicVM.Model;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
@@ -626,6 +624,42 @@ namespace Library.ViewModel
             {
                 IsLedVisible = false;
             }
+        }
+
+        public void OnApply(object sender, ProductFunction pf)
+        {
+        }
+
+        public void OnDefault(object sender, ProductFunction pf)
+        {
+        }
+
+        public void OnLoad(object sender, ProductFunction pf)
+        {
+        }
+
+        public void OnSave(object sender, ProductFunction pf)
+        {
+        }
+
+        public void OnProfile(object sender, int index)
+        {
+        }
+
+        public void OnProfileSave(object sender, int index)
+        {
+        }
+
+        public void OnProfileDelete(object sender, int index)
+        {
+        }
+
+        public void OnSwitch(object sender, SwitchFunction sf)
+        {
+        }
+
+        public void OnPowerModeChanged(object sender, Microsoft.Win32.PowerModeChangedEventArgs e)
+        {
         }
     }
 }

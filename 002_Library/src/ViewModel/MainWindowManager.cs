@@ -11,6 +11,10 @@ namespace Library.ViewModel
             this.mainWindowVM = mainWindowVM;
         }
 
+        public override void OnNavigatorChanged(INavigator navigator)
+        {
+        }
+
         /// <summary>
         /// Both page flags are derived from ProductFunction, so a change to one can change the
         /// other.

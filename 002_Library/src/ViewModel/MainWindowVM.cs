@@ -1,17 +1,12 @@
 using Library.Enumeration;
 using Library.Interface;
-using Library.Service;
-using MyNetLibrary.Windows.Controls;
 using MyNetLibrary.ViewModel;
-using NahimicVM;
-using NahimicVM.Model;
 using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Reflection;
-using NahimicVM.ViewModel;
 using System.Runtime.InteropServices;
 
 namespace Library.ViewModel

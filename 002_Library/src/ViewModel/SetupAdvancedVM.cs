@@ -42,6 +42,8 @@ namespace Library.ViewModel
 
             pcmModeSpeaker = Properties.Settings.Default.pcmOut;
             pcmModeLinein = Properties.Settings.Default.pcmIn;
+            AudioPcm.IsPCMmodeSelectSpeaker = pcmModeSpeaker;
+            AudioPcm.IsPCMmodeSelectLinein = pcmModeLinein;
 
             _timer.Interval = TimeSpan.FromMilliseconds(200);
             _timer.Tick += new EventHandler(_timer_ASIO_Tick);
@@ -361,7 +363,6 @@ namespace Library.ViewModel
 
         public void OnPowerModeChanged(object sender, PowerModeChangedEventArgs e)
         {
-            throw new NotImplementedException();
         }
 
         public void OnProfile(object sender, int index)

@@ -454,7 +454,6 @@ namespace Library.ViewModel
 
         public void OnPowerModeChanged(object sender, PowerModeChangedEventArgs e)
         {
-            throw new NotImplementedException();
         }
 
         public void OnProfile(object sender, int index)

@@ -3210,5 +3210,16 @@ namespace Library.ViewModel
             Church,
             Stadium
         }
+
+        /// <summary>
+        /// Values must match the APO's smart volume loudness numbers, because the compressor
+        /// getters compare them with NahimicCompressorFilter.
+        /// </summary>
+        enum SmartVolumeFilter
+        {
+            Louder = 0,
+            Balanced = 1,
+            Softer = 2
+        }
     }
 }

@@ -1,0 +1,25 @@
+using Library.Model;
+using Xunit;
+
+namespace Library.Tests
+{
+    public class EqReportTests
+    {
+        [Fact]
+        public void BandReachesItsFlagAndValueBytes()
+        {
+            var eq = new AudioEQModel();
+
+            eq.Eq1KHzset = 256 - 3;
+            eq.Eq16KHzset = 12;
+
+            byte[] report = CardReport.Read(0x30);
+            Assert.Equal(new byte[] { 0xEA, 0x01, 0x30 }, new[] { report[0], report[1], report[2] });
+            Assert.Equal(0x01, report[8]);
+            Assert.Equal(0x01, report[19]);
+            Assert.Equal(0xFD, report[20]);
+            Assert.Equal(0x01, report[27]);
+            Assert.Equal(12, report[28]);
+        }
+    }
+}
