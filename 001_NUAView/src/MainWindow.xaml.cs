@@ -6,11 +6,8 @@ using System.Windows;
 
 using System.Windows.Controls;
 using System.Windows.Threading;
-using MyNetLibrary.BLL;
-using MyNetLibrary.Tool;
 using MyNetLibrary.View.CustomControl;
 using NUA.View.UserControls;
-using Sonic_Control;
 using System.Threading;
 using System.Windows.Forms;
 using System.IO;
@@ -21,20 +18,16 @@ using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using SystemIcons = System.Drawing.SystemIcons;
 using System.Windows.Input;
 using System.Runtime.InteropServices;
-using JALNOVEX_NU;
-using MyNetLibrary.BLL.DataBinding;
 using System.Reflection;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using Library.Model;
-using NUA.BLL;
+using Library.ViewModel;
 
-using MyNetLibrary.BLL.DataBinding;
 
 using MyNetLibrary.View.CustomControl;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
-using MyNetLibrary.BLL;
 using MyNetLibrary.View.CustomControl;
 
 namespace NUA.View
@@ -86,6 +79,11 @@ namespace NUA.View
                 flash.ShowDialog();
             }
             
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((MainWindowVM)DataContext).LoadedCommand.Execute(null);
         }
 
         private void LayoutRoot_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

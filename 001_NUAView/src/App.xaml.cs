@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace NUA.View
+{
+    public partial class App : Application
+    {
+    }
+}

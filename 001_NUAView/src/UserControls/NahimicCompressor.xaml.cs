@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace NUA.View.UserControls
+{
+    public partial class NahimicCompressor : UserControl
+    {
+        public NahimicCompressor()
+        {
+            InitializeComponent();
+        }
+    }
+}

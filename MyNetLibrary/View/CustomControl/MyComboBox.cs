@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace MyNetLibrary.View.CustomControl
+{
+    public class MyComboBox : ComboBox
+    {
+    }
+}
