@@ -87,6 +87,11 @@ namespace Thesycon.Model
             return TUsbAudioStatus.TUSBAUDIO_OK;
         }
 
+        private static bool IsCardReport(IntPtr deviceHandle, uint dataLength, byte[] data)
+        {
+            return deviceHandle == CardHandle && data != null && dataLength == ReportSize && data.Length >= ReportSize;
+        }
+
         /// <summary>
         /// Byte 2 of the report names the bank; byte 6 is 0 to store the report, 1 to ask for the
         /// bank to be read by the next IN request.
@@ -96,7 +101,7 @@ namespace Thesycon.Model
             out UIntPtr bytesTransferred, uint timeoutMillisecs)
         {
             bytesTransferred = UIntPtr.Zero;
-            if (deviceHandle != CardHandle || data == null || dataLength != ReportSize || data.Length < ReportSize)
+            if (!IsCardReport(deviceHandle, dataLength, data))
             {
                 return Refused;
             }
@@ -119,7 +124,7 @@ namespace Thesycon.Model
             out UIntPtr bytesTransferred, uint timeoutMillisecs)
         {
             bytesTransferred = UIntPtr.Zero;
-            if (deviceHandle != CardHandle || data == null || dataLength != ReportSize || data.Length < ReportSize)
+            if (!IsCardReport(deviceHandle, dataLength, data))
             {
                 return Refused;
             }
