@@ -25,7 +25,6 @@ namespace Thesycon.Model
         public uint outputLatency;
         public uint preferredBufferSize;
         public uint options;
-        public uint supportedBufferSizeCount;
         public uint[] supportedBufferSizes = new uint[0];
     }
 
@@ -157,7 +156,6 @@ namespace Thesycon.Model
             info.inputLatency = preferredBufferSize + TransferDelay;
             info.outputLatency = preferredBufferSize + TransferDelay + ((asioOptions & SafeModeOption) != 0 ? preferredBufferSize : 0);
             info.supportedBufferSizes = (uint[])bufferSizes.Clone();
-            info.supportedBufferSizeCount = (uint)bufferSizes.Length;
             return TUsbAudioStatus.TUSBAUDIO_OK;
         }
 

@@ -27,7 +27,6 @@ namespace Library.Tests
         public static void ResetSettings()
         {
             Settings.Default.Reset();
-            Settings.Default.Reload();
         }
     }
 }

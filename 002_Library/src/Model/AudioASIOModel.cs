@@ -46,7 +46,7 @@ namespace Library.Model
             Flags = info.flags;
             ActiveAsioClients = info.activeAsioClients;
             ASIOBufferSizeList = info.supportedBufferSizes;
-            SupportSizeCount = (int)info.supportedBufferSizeCount;
+            SupportSizeCount = info.supportedBufferSizes.Length;
         }
 
         public void setASIOBuffer(uint size, uint options)
