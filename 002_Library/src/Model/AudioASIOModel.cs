@@ -31,7 +31,7 @@ namespace Library.Model
         public uint Flags { get; private set; }
         public uint ActiveAsioClients { get; private set; }
         public uint[] ASIOBufferSizeList { get; private set; } = new uint[0];
-        public int SupportSizeCount { get; private set; }
+        public int SupportSizeCount { get { return ASIOBufferSizeList.Length; } }
 
         public void getASIOBuffer()
         {
@@ -46,7 +46,6 @@ namespace Library.Model
             Flags = info.flags;
             ActiveAsioClients = info.activeAsioClients;
             ASIOBufferSizeList = info.supportedBufferSizes;
-            SupportSizeCount = info.supportedBufferSizes.Length;
         }
 
         public void setASIOBuffer(uint size, uint options)
