@@ -65,12 +65,15 @@ namespace NUA.View
 
         /// <summary>
         /// initialNotifyIcon runs right after InitializeComponent because it may close this window
-        /// at once when another copy is already running.
+        /// at once when another copy is already running; the constructor then stops there.
         /// </summary>
         public MainWindow()
         {
             InitializeComponent();
-            initialNotifyIcon();
+            if (!initialNotifyIcon())
+            {
+                return;
+            }
             // The flash dialog is modal, so the constructor does not finish until the user closes
             // it.
             if (FWNewVersionLab.Visibility == System.Windows.Visibility.Visible)
@@ -118,7 +121,7 @@ namespace NUA.View
             EQProfileName.Visibility = Visibility.Hidden;
         }
 
-        private void initialNotifyIcon()
+        private bool initialNotifyIcon()
         {
             var createdNew = true;
             // The mutex keeps one copy per session: when it already exists, this process brings
@@ -141,7 +144,7 @@ namespace NUA.View
                 }
                 Close();
                 Application.Current.Shutdown();
-                return;
+                return false;
             }
             contextMenu1 = new ContextMenu();
             menuItem1Exit = new MenuItem();
@@ -172,8 +175,9 @@ namespace NUA.View
             Text = "Notify Icon Example";
 
             this._notifyIcon.ContextMenu = this.contextMenu1;
-            // The tray icon reuses the icon associated with the entry assembly's module file.
-            this._notifyIcon.Icon = System.Drawing.Icon.ExtractAssociatedIcon(Assembly.GetEntryAssembly().ManifestModule.Name);
+            // The tray icon reuses the icon associated with the entry assembly's file, by its full
+            // path.
+            this._notifyIcon.Icon = System.Drawing.Icon.ExtractAssociatedIcon(Assembly.GetEntryAssembly().Location);
             this._notifyIcon.Text = "JALNOVEX NU Audio Card";
             this._notifyIcon.DoubleClick += new System.EventHandler(this.notifyIcon_Click);
             _notifyIcon.Visible = true;
@@ -190,6 +194,7 @@ namespace NUA.View
 
             // The pipe listener starts only in the first instance, after the tray icon exists.
             this.ReadyPipeNameThread();
+            return true;
         }
 
         private void ReadyPipeNameThread()

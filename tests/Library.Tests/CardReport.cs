@@ -11,14 +11,14 @@ namespace Library.Tests
     /// </summary>
     static class CardReport
     {
-        public static byte[] Read(byte bank)
+        public static byte[] Read(byte bank, AudioLibModel usb = null)
         {
             byte[] request = new byte[64];
             request[0] = 0xEA;
             request[1] = 0x01;
             request[2] = bank;
             request[6] = 0x01;
-            return new AudioLibModel().CmdGetUSB(request);
+            return (usb ?? new AudioLibModel()).CmdGetUSB(request);
         }
 
         /// <summary>

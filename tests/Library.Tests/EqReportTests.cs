@@ -21,5 +21,29 @@ namespace Library.Tests
             Assert.Equal(0x01, report[27]);
             Assert.Equal(12, report[28]);
         }
+
+        [Fact]
+        public void GetEQCommandReadsTheBandsTheCardKeeps()
+        {
+            new AudioEQModel().Eq2KHzset = 7;
+
+            var eq = new AudioEQModel();
+            eq.GetEQCommand();
+
+            Assert.Equal(7, eq.Eq2KHzset);
+        }
+
+        [Fact]
+        public void AnEarlierReplyStaysAsItWasWhenTheCardIsReadAgain()
+        {
+            new AudioEQModel().Eq16KHzset = 12;
+            var usb = new AudioLibModel();
+
+            byte[] eqReport = CardReport.Read(0x30, usb);
+            CardReport.Read(0x20, usb);
+
+            Assert.Equal(0x30, eqReport[2]);
+            Assert.Equal(12, eqReport[28]);
+        }
     }
 }

@@ -185,13 +185,13 @@ namespace Library.Model
                 }
             }
 
-            // The DLL is loaded from the current working directory, not the executable's folder,
-            // so starting the program from another directory leaves the handle at zero. In that
-            // case all four delegates stay null, and any later rate or default-device call throws.
-            string path = Environment.CurrentDirectory;
+            // The DLL is loaded by its full path in the program's own folder, whatever the working
+            // directory. Without it the handle stays zero, all four delegates stay null, and any
+            // later rate or default-device call throws.
+            string path = AppDomain.CurrentDomain.BaseDirectory;
             if (_unDocPolicyConfigDLL == IntPtr.Zero)
             {
-                _unDocPolicyConfigDLL = LoadLibrary(path + "\\NUAudio.dll");
+                _unDocPolicyConfigDLL = LoadLibrary(System.IO.Path.Combine(path, "NUAudio.dll"));
                 if (_unDocPolicyConfigDLL != IntPtr.Zero)
                 {
                     // A single address variable is reused for each export. Each delegate has to be
@@ -311,11 +311,9 @@ namespace Library.Model
             if (DevEnum.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active).Count > 0)
             {
                 _deviceCurrent = DevEnum.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
-                // The S/PDIF check is nested inside the speaker null check, so S/PDIF is never
-                // marked as the default render device when no speaker endpoint was found.
-                if ((_deviceSPEAKER != null) && (_deviceCurrent != null))
+                if (_deviceCurrent != null)
                 {
-                    if (_deviceCurrent.ID == _deviceSPEAKER.ID)
+                    if ((_deviceSPEAKER != null) && (_deviceCurrent.ID == _deviceSPEAKER.ID))
                     { isDefRenderSpeaker = true; }
                     else if ((_deviceSPDIF != null) && (_deviceCurrent.ID == _deviceSPDIF.ID))
                     { isDefRenderSPDIF = true; }
@@ -990,12 +988,12 @@ namespace Library.Model
         }
 
         /// <summary>
-        /// Tracks which of this card's endpoints is the system default for each flow, for every
-        /// role the callback reports.
+        /// Tracks which of this card's endpoints is the system default for each flow, for the
+        /// console role that the constructor reads too.
         /// </summary>
         public void OnDefaultDeviceChanged(DataFlow flow, Role role, string defaultDeviceId)
         {
-            if (flow == DataFlow.Render)
+            if (flow == DataFlow.Render && role == Role.Console)
             {
                 if (defaultDeviceId == _audioSpeakerID)
                 {
@@ -1015,7 +1013,7 @@ namespace Library.Model
                     IsDefRenderSpeaker = false;
                 }
             }
-            else if (flow == DataFlow.Capture)
+            else if (flow == DataFlow.Capture && role == Role.Console)
             {
 
                 if (defaultDeviceId == _audioMicID)

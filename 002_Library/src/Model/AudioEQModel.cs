@@ -70,6 +70,7 @@ namespace Library.Model
             _usbSetCommand[0] = bySetJalnovexXmosCmd;
             _usbSetCommand[1] = bySetJalnovexXmosCmd1;
             _usbSetCommand[2] = bySetJalnovexXmosCmd2;
+            _usbSetCommand[6] = 0x00;
             _usbSetCommand[8] = bySetJalnovexXmosCmd_SPDIF;
 
             usbLib.CmdSetUSB(_usbSetCommand);
@@ -82,7 +83,7 @@ namespace Library.Model
         public void GetEQCommand()
         {
             // This reuses the set buffer. Bytes 3-8 get new values (byte 6 = 0x01, byte 8 = 0x00),
-            // and these stay in place until the next SetEQCommand rewrites bytes 0-2 and 8.
+            // and these stay in place until the next SetEQCommand rewrites bytes 0-2, 6 and 8.
             _usbSetCommand[0] = 0xEA;
             _usbSetCommand[1] = 0x01;
             _usbSetCommand[2] = 0x30;
@@ -93,10 +94,14 @@ namespace Library.Model
             _usbSetCommand[7] = 0x00;
             _usbSetCommand[8] = 0x00;
 
-            // Only the OUT request is issued here. The band values below are read from
-            // _usbGetCommand, which nothing in this class fills, so they are whatever that array
-            // already holds (zero from construction).
-            usbLib.CmdSetUSB(_usbSetCommand);
+            // The band values below are read from the card's reply. When the read fails, they
+            // keep their values.
+            byte[] reply = usbLib.CmdGetUSB(_usbSetCommand);
+            if (reply == null)
+            {
+                return;
+            }
+            _usbGetCommand = reply;
 
 
             // Band values sit at the even offsets 10..28, each right after its flag byte.

@@ -637,7 +637,7 @@ namespace Library.Model
             _usbGetCommand[6] = 0x01;
 
 
-            // The returned array is the same one passed in, filled in place by the IN request.
+            // The returned array is a new one filled by the IN request, or null when it fails.
             return usbLib.CmdGetUSB(_usbGetCommand);
         }
 

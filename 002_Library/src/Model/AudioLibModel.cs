@@ -64,22 +64,15 @@ namespace Library.Model
 
         public byte[] CmdGetUSB(byte[] usbcmd)
         {
-            // This clears the array left over from an earlier call. After the first call that is
-            // the previous caller's buffer.
-            for (int i = 0; i < 64; i++)
-            { //setting array init
-                _usbGetCommand[i] = 0x00;
-            }
+            // A new reply array for each call, so an array returned to an earlier caller stays as
+            // it was.
+            _usbGetCommand = new byte[64];
 
             _usbSetCommand = usbcmd;
             OnSetReport();
-            // The IN transfer is written straight into the caller's array, replacing the command
-            // bytes with the reply.
-            _usbGetCommand = usbcmd;
-            OnGetReport();
-
-
-            return _usbGetCommand;
+            // The IN transfer fills the new array. When it fails, null is returned instead of a
+            // reply.
+            return OnGetReport() ? _usbGetCommand : null;
         }
 
         #endregion
@@ -187,7 +180,7 @@ namespace Library.Model
                 }
             }
         }
-        private void OnGetReport()
+        private bool OnGetReport()
         {
             if (gApi.IsInitialized == true)
             {
@@ -196,8 +189,7 @@ namespace Library.Model
                     UInt32 result;
                     UIntPtr length;
 
-                    // Reads up to 64 bytes with a 5000 ms timeout. The result and length are
-                    // ignored, so on failure the buffer keeps its zeroed or command bytes.
+                    // Reads up to 64 bytes with a 5000 ms timeout. The length is ignored.
                     result = TUsbAudioApiDll.TUSBAUDIO_ClassVendorRequestIn(
                           hXMOSUsbDevice,
                           TUsbAudioControlRequestRecipient.TUSBAUDIO_RECIPIENT_INTERFACE,
@@ -210,6 +202,7 @@ namespace Library.Model
                           out length,
                         5000
                           );
+                    return result == TUsbAudioStatus.TUSBAUDIO_OK;
                 }
             }
             else if (gApiLimit192.IsInitialized == true)
@@ -230,6 +223,7 @@ namespace Library.Model
                           out length,
                         5000
                           );
+                    return result == TUsbAudioStatus.TUSBAUDIO_OK;
                 }
             }
             else if (gApiNoLimit.IsInitialized == true)
@@ -250,8 +244,10 @@ namespace Library.Model
                           out length,
                         5000
                           );
+                    return result == TUsbAudioStatus.TUSBAUDIO_OK;
                 }
             }
+            return false;
         }
         #endregion
 
@@ -347,18 +343,19 @@ namespace Library.Model
                         hXMOSUsbDevice,
                         devProps);
 
-                    // The low 16 bits of usbRevisionId are split into two hex parts. For example,
-                    // 0x0123 becomes " v 1.23", and 0x0017 becomes " v 0.17".
+                    // The low 16 bits of usbRevisionId are split into two hex parts, the second
+                    // always two digits. For example, 0x0123 becomes " v 1.23", 0x0105 becomes
+                    // " v 1.05", and 0x0017 becomes " v 0.17".
                     VersionHigh = (devProps.usbRevisionId >> 8) & 0xff;
                     VersionLow = (devProps.usbRevisionId) & 0xff;
                     // Gives the same text as the general branch when the high byte is zero.
                     if (VersionHigh == 0)
                     {
-                        AudioDeviceFWVersion = (" v 0." + VersionLow.ToString("X"));
+                        AudioDeviceFWVersion = (" v 0." + VersionLow.ToString("X2"));
                     }
                     else
                     {
-                        AudioDeviceFWVersion = (" v " + VersionHigh.ToString("X") + "." + VersionLow.ToString("X"));
+                        AudioDeviceFWVersion = (" v " + VersionHigh.ToString("X") + "." + VersionLow.ToString("X2"));
                     }
 
                     TUsbAudioDriverInfo ndi = new TUsbAudioDriverInfo();
@@ -380,11 +377,11 @@ namespace Library.Model
                     VersionLow = (devProps.usbRevisionId) & 0xff;
                     if (VersionHigh == 0)
                     {
-                        AudioDeviceFWVersion = (" v 0." + VersionLow.ToString("X"));
+                        AudioDeviceFWVersion = (" v 0." + VersionLow.ToString("X2"));
                     }
                     else
                     {
-                        AudioDeviceFWVersion = (" v " + VersionHigh.ToString("X") + "." + VersionLow.ToString("X"));
+                        AudioDeviceFWVersion = (" v " + VersionHigh.ToString("X") + "." + VersionLow.ToString("X2"));
                     }
 
                     TUsbAudioDriverInfo ndi = new TUsbAudioDriverInfo();
@@ -406,11 +403,11 @@ namespace Library.Model
                     VersionLow = (devProps.usbRevisionId) & 0xff;
                     if (VersionHigh == 0)
                     {
-                        AudioDeviceFWVersion = (" v 0." + VersionLow.ToString("X"));
+                        AudioDeviceFWVersion = (" v 0." + VersionLow.ToString("X2"));
                     }
                     else
                     {
-                        AudioDeviceFWVersion = (" v " + VersionHigh.ToString("X") + "." + VersionLow.ToString("X"));
+                        AudioDeviceFWVersion = (" v " + VersionHigh.ToString("X") + "." + VersionLow.ToString("X2"));
                     }
 
                     TUsbAudioDriverInfo ndi = new TUsbAudioDriverInfo();

@@ -16,7 +16,7 @@ namespace Library.Model
          byte bySetPCMCmd2 = 0x11;
 
         private int _isPCMmodeSelectSpeaker = -1;
-        private int _isPCMmodeSelectLinein = -1;
+        private int _isPCMmodeSelectLinein = 0;
 
         /// <summary>
         /// Each assignment below sends a command right away, so construction alone sends two USB

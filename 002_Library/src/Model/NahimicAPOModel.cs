@@ -24,9 +24,8 @@ namespace Library.Model
 
         public NahimicAPOModel()
         {
-            // The path is relative to the current working directory, which need not be the program
-            // folder.
-            iniManager = new IniManager(".\\" + "inst.ini");
+            // inst.ini is read from the program's own folder, whatever the working directory.
+            iniManager = new IniManager(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "inst.ini"));
             // The SDK probe runs only when the ini value is "1". Any other value, or a missing
             // key, leaves NahimicSDKStatus false and shows no message.
             if (iniManager.ReadIniFile("Nahimic", "inst", "0") == "1")
@@ -616,10 +615,9 @@ namespace Library.Model
                 var b = 0f;
                 try
                 {
-                    // The reported level is the SDK level plus 0.2 (an SDK value of 0.5 reads as
-                    // 0.7). The setter passes its value through unchanged. If the call throws, 0
-                    // is returned, not 0.2.
-                    b = _headsetEffects.GetNoiseReductionLevel() + 0.2f;
+                    // The reported level is the SDK level, as the setter passes it through. If the
+                    // call throws, 0 is returned.
+                    b = _headsetEffects.GetNoiseReductionLevel();
                 }
                 catch
                 {
@@ -681,8 +679,8 @@ namespace Library.Model
                 var b = 0f;
                 try
                 {
-                    // Same 0.2 offset and the same 0-on-error result as NoiseReductionLevel.
-                    b = _headsetEffects.GetVolumeStabilizerLevel() + 0.2f;
+                    // Same 0-on-error result as NoiseReductionLevel.
+                    b = _headsetEffects.GetVolumeStabilizerLevel();
                 }
                 catch
                 {

@@ -20,8 +20,7 @@ namespace Library.Model
 
         public NahimicEQModel()
         {
-
-            
+            _equalizerBandGains = new Lazy<Dictionary<EqualizerBands, float>>(() => new Dictionary<EqualizerBands, float>());
         }
 
         /// <summary>

@@ -51,6 +51,16 @@ namespace Library.ViewModel
             CmdColorB = new RelayCommand(clickColorB);
             CmdColorC = new RelayCommand(clickColorC);
 
+            // The upgrade step runs before the profile is used, so the LED profiles pulled in by
+            // the upgrade are the ones restored and saved again.
+            if (Settings.Default.IsUpgradeRequired)
+            {
+                Settings.Default.Upgrade();
+                Settings.Default.IsUpgradeRequired = false;
+                Settings.Default.Save();
+                ledProfile = Settings.Default.LED_mode_index;
+            }
+
             // With no saved profile the device starts in mode 4, Rainbow. Otherwise the last
             // selected mode is restored. The LedMode setter writes that mode back to the settings
             // straight away.
@@ -62,14 +72,6 @@ namespace Library.ViewModel
             else
             {
                 LedMode = Settings.Default.LED_select;
-            }
-            // The upgrade step runs after LedMode has already read the settings, so values pulled
-            // in by the upgrade are not used until the next start.
-            if (Settings.Default.IsUpgradeRequired)
-            {
-                Settings.Default.Upgrade();
-                Settings.Default.IsUpgradeRequired = false;
-                Settings.Default.Save();
             }
         }
 

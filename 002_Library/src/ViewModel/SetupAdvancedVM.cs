@@ -117,14 +117,15 @@ namespace Library.ViewModel
             ulong Luency;
             decimal Dluency;
 
+            // The latency in microseconds, rounded to hundredths of a millisecond.
             Luency = AudioASIO.InputLatency * 1000000 / AudioASIO.CurrentSampleRate;
-            Dluency = DivAndRound(Luency % 1000, 10);
-            SetupVmASIOinputLatency = AudioASIO.InputLatency.ToString() + " samples  ( " + ((uint)(Luency / 1000)).ToString() + "." + ((uint)Dluency).ToString() + " ms )";
+            Dluency = DivAndRound(Luency, 10);
+            SetupVmASIOinputLatency = AudioASIO.InputLatency.ToString() + " samples  ( " + ((uint)(Dluency / 100)).ToString() + "." + ((uint)(Dluency % 100)).ToString("00") + " ms )";
 
 
             Luency = AudioASIO.OutputLatency * 1000000 / AudioASIO.CurrentSampleRate;
-            Dluency = DivAndRound(Luency % 1000, 10);
-            SetupVmASIOoutputLatenvy = AudioASIO.OutputLatency.ToString() + " samples  ( " + ((uint)(Luency / 1000)).ToString() + "." + ((uint)Dluency).ToString() + " ms )";
+            Dluency = DivAndRound(Luency, 10);
+            SetupVmASIOoutputLatenvy = AudioASIO.OutputLatency.ToString() + " samples  ( " + ((uint)(Dluency / 100)).ToString() + "." + ((uint)(Dluency % 100)).ToString("00") + " ms )";
 
             if (AudioASIO.OptionsSafeMode== TUSBAUDIO_ASIO_OPT_SAFE_MODE)
                 _setupVMASIOsafemode =true;
@@ -157,11 +158,12 @@ namespace Library.ViewModel
         }
         public void SetTUSBAudio_ASIO_Buffer()
         {
-           //Apply setting ASIO buffer.
+           //Apply setting ASIO buffer. With no size selected, the driver's preferred size stays.
+            uint size = SelectASIOItem >= 0 ? AudioASIO.ASIOBufferSizeList[SelectASIOItem] : AudioASIO.PreferredSize;
             if (SetupVMASIOsafemode)
-                AudioASIO.setASIOBuffer(AudioASIO.ASIOBufferSizeList[SelectASIOItem], TUSBAUDIO_ASIO_OPT_SAFE_MODE);
+                AudioASIO.setASIOBuffer(size, TUSBAUDIO_ASIO_OPT_SAFE_MODE);
             else
-                AudioASIO.setASIOBuffer(AudioASIO.ASIOBufferSizeList[SelectASIOItem], 0);
+                AudioASIO.setASIOBuffer(size, 0);
 
             //And then get to update the UI item. 
             AudioASIO.getASIOBuffer();
@@ -292,6 +294,8 @@ namespace Library.ViewModel
 
                     if (_setupVMASIOflags!=0)
                         SetupVM_ASIOactive = "ASIO active (DSD mode)";
+                    else if (_setupVMactiveAsioClients != 0)
+                        SetupVM_ASIOactive = "ASIO active (PCM mode)";
                     else
                         SetupVM_ASIOactive = "ASIO not active";
                 }

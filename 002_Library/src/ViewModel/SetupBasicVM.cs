@@ -223,7 +223,7 @@ namespace Library.ViewModel
 
             if (LastUpdate.Length > 0)
             {
-                if (DateTime.TryParse(_lastUpdate, out value))
+                if (DateTime.TryParseExact(_lastUpdate, "MM\\/dd\\/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out value))
                 {
                     TimeSpan diff  = DateTime.Now.Subtract(value);
                     if (diff.TotalDays < days) bOK = false;
@@ -278,17 +278,17 @@ namespace Library.ViewModel
                     {
                         if (line.Contains("ProductVersion"))
                         {
-                            values          = line.Split('=');
+                            values          = line.Split(new[] { '=' }, 2);
                             _productVersion = values[1].Trim();
                         }
                         else if (line.Contains("ProductURL"))
                         {
-                            values      = line.Split('=');
+                            values      = line.Split(new[] { '=' }, 2);
                             _productURL = values[1].Trim();
                         }
                         else if (line.Contains("FileURL"))
                         {
-                            values  = line.Split('=');
+                            values  = line.Split(new[] { '=' }, 2);
                             _fileURL = values[1].Trim();
                         }
                     }

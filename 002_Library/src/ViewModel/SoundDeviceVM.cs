@@ -189,10 +189,9 @@ namespace Library.ViewModel
                 }
                 _loggingInfoOutputFile += Library.Properties.Settings.Default.LogFile;
 
-                // The log name adds month, day, hour and minute without separators or padding, for
-                // example 3, 7, 9, 5 gives "3795.txt". Different times can produce the same name,
-                // and File.CreateText then overwrites the older file.
-                _loggingInfoOutputFile = _loggingInfoOutputFile + System.DateTime.Now.Month + System.DateTime.Now.Day + System.DateTime.Now.Hour + System.DateTime.Now.Minute + ".txt";
+                // The log name adds month, day, hour and minute, two digits each, for example
+                // March 7, 09:05 gives "03070905.txt".
+                _loggingInfoOutputFile = _loggingInfoOutputFile + System.DateTime.Now.ToString("MMddHHmm") + ".txt";
 
                 TextWriterTraceListener myListener = new TextWriterTraceListener(File.CreateText(_loggingInfoOutputFile));
                 Trace.Listeners.Add(myListener);
@@ -387,6 +386,12 @@ namespace Library.ViewModel
                     case 384000:
                         sampleRateIndex = sampleRateIndex + 7;
                         break;
+                }
+                // The Windows 8.1 list leaves rates out, so there the index is the place of the
+                // running format's entry, or -1 when the list lacks it.
+                if (myCoreAudio.IsWindows81 == true)
+                {
+                    sampleRateIndex = SampleRateUpdateItems.IndexOf(myCoreAudio.SetSampleBit + "Bit, " + myCoreAudio.SetSampleRateDLL);
                 }
             }
             // The defaults differ by OS: 7 on Windows 7 and 8.1, 9 elsewhere. Only the Windows 7
@@ -1604,7 +1609,7 @@ namespace Library.ViewModel
                 return headphoneDS1882mute;
             }
             // Mute rewrites both control bytes and recomputes both attenuation bytes from the
-            // current levels. A level of 0 gives 50 here, not the 0x3F the level setters use.
+            // current levels. A level of 0 gives 0x3F, as in the level setters.
             set
             {
                 if (headphoneDS1882mute != value)
@@ -1622,8 +1627,8 @@ namespace Library.ViewModel
                         _usbSetCommand[0x16] = 0x80;
                     }
 
-                    _usbSetCommand[0x15] = (byte)(50 - Headphone_DS1882_L / 2);
-                    _usbSetCommand[0x17] = (byte)(50 - Headphone_DS1882_R / 2);
+                    _usbSetCommand[0x15] = Headphone_DS1882_L == 0 ? (byte)0x3F : (byte)(50 - Headphone_DS1882_L / 2);
+                    _usbSetCommand[0x17] = Headphone_DS1882_R == 0 ? (byte)0x3F : (byte)(50 - Headphone_DS1882_R / 2);
 
                     usbLib.CmdSetUSB(_usbSetCommand);
 
@@ -1886,12 +1891,19 @@ namespace Library.ViewModel
                 return sampleRateIndex;
             }
             // The index is split twice: index / 8 gives the bit depth, and index % 8 gives the
-            // rate. For example, 14 is 24-bit (group 1) at 352800 (position 6). Out-of-range
-            // indices change neither, but are still saved.
+            // rate. For example, 14 is 24-bit (group 1) at 352800 (position 6). The Windows 7 and
+            // 8.1 lists leave rates out, so there the picked entry's text gives that index first.
+            // Out-of-range indices change neither, but are still saved.
             set
             {
                 sampleRateIndex = value;
-                switch (sampleRateIndex)
+                int layoutIndex = sampleRateIndex;
+                if ((myCoreAudio.IsWindows7 || myCoreAudio.IsWindows81) && sampleRateIndex >= 0 && sampleRateIndex < SampleRateUpdateItems.Count)
+                {
+                    string[] entry = SampleRateUpdateItems[sampleRateIndex].Split(new[] { "Bit, " }, StringSplitOptions.None);
+                    layoutIndex = (int.Parse(entry[0]) / 8 - 2) * 8 + Array.IndexOf(new[] { "44100", "48000", "88200", "96000", "176400", "192000" }, entry[1]);
+                }
+                switch (layoutIndex)
                 {
                     case 0:
                     case 1:
@@ -1925,7 +1937,7 @@ namespace Library.ViewModel
                         break;
                 }
 
-                switch (sampleRateIndex)
+                switch (layoutIndex)
                 {
                     case 0:
                     case 8:

@@ -73,6 +73,20 @@ namespace Library.ViewModel
         /// </summary>
         public SoundEQVM()
         {
+            // Settings.Upgrade copies values from the previous application version's settings. It
+            // runs before the profiles are used, so they are the migrated ones. The flag is then
+            // cleared and saved, so this runs once per new version.
+            bool isUpgradeRequired = Settings.Default.IsUpgradeRequired;
+            if (isUpgradeRequired)
+            {
+                Settings.Default.Upgrade();
+                Settings.Default.IsUpgradeRequired = false;
+
+                Settings.Default.Save();
+                eqProfile1 = Settings.Default.EQGroup1 as EQProfile;
+                eqProfile0 = Settings.Default.EQGroup0 as EQProfile;
+            }
+
             // First run or empty settings: build group 0 with one all-zero entry and persist it at
             // once, so later code can always read eqProfile0.Items[0].Items[0].
             if (eqProfile0 == null)
@@ -257,15 +271,8 @@ namespace Library.ViewModel
             CmdSelectGroup5 = new RelayCommand(clickGroup5);
             CmdSelectGroup6 = new RelayCommand(clickGroup6);
 
-            // Settings.Upgrade copies values from the previous application version's settings. The
-            // flag is then cleared and saved, so this runs once per new version.
-            if (Settings.Default.IsUpgradeRequired)
+            if (isUpgradeRequired)
             {
-                Settings.Default.Upgrade();
-                Settings.Default.IsUpgradeRequired = false;
-
-                Settings.Default.Save();
-
                 // After an upgrade all bands are reset through the setters. Each reset is saved
                 // into whichever group and preset is selected at this point.
                 Eq32HzVM = 0;
@@ -726,10 +733,10 @@ namespace Library.ViewModel
                 appeq._250Hz = Eq250HzVM;
                 appeq._500Hz = Eq500HzVM;
                 appeq._1KHz = Eq1KHzVM;
-                appeq._2KHz = Eq64HzVM;
-                appeq._4KHz = Eq125HzVM;
-                appeq._8KHz = Eq250HzVM;
-                appeq._16KHz = Eq500HzVM;
+                appeq._2KHz = Eq2KHzVM;
+                appeq._4KHz = Eq4KHzVM;
+                appeq._8KHz = Eq8KHzVM;
+                appeq._16KHz = Eq16KHzVM;
 
                 eqSelectGroup.Items[selectProfileIndex] = appeq;
                 Settings.Default.EQGroup1 = eqProfile1;
@@ -886,14 +893,16 @@ namespace Library.ViewModel
                     }
                     else
                     {
-                        // If the group has no presets, the list box is cleared and the index stays
-                        // as it was assigned.
+                        // If the group has no presets, the list box is cleared and no preset is
+                        // selected, so the band setters do not write into the empty list.
+                        selectProfileIndex = -1;
                         LoadListBoxData = null;
                         OnPropertyChanged("SelectProfileIndex");
                     }
                 }
                 else
                 {
+                    selectProfileIndex = -1;
                     LoadListBoxData = null;
                     OnPropertyChanged("SelectProfileIndex");
                 }

@@ -147,6 +147,7 @@ namespace Library.ViewModel
                 // When the SDK is not ready, the IsSoundDevice setter ignores false and the getter
                 // always returns true.
                 IsSoundDevice = true;
+                IsSoundEQ = false;
                 IsSoundNahimic = false;
 
                 OnPropertyChanged("IsSoundDevice");
@@ -165,6 +166,7 @@ namespace Library.ViewModel
             if (this.SoundManager.ProductFunction == ProductFunction.SOUND_EQ)
             {
                 IsSoundDevice = false;
+                IsSoundEQ = true;
                 IsSoundNahimic = false;
 
                 OnPropertyChanged("IsSoundDevice");
@@ -180,6 +182,7 @@ namespace Library.ViewModel
             if (this.SoundManager.ProductFunction == ProductFunction.SOUND_NAHIMIC)
             {
                 IsSoundDevice = false;
+                IsSoundEQ = false;
                 IsSoundNahimic = true;
 
                 Nu_Audio_Titel = "My Favorite";
@@ -223,6 +226,7 @@ namespace Library.ViewModel
             if (this.SoundManager.ProductFunction == ProductFunction.SOUND_DEVICE)
             {
                 IsSoundDevice = true;
+                IsSoundEQ = false;
                 IsSoundNahimic = false;
 
                 OnPropertyChanged("IsSoundDevice");
@@ -235,6 +239,7 @@ namespace Library.ViewModel
             if (this.SoundManager.ProductFunction == ProductFunction.SOUND_EQ)
             {
                 IsSoundDevice = false;
+                IsSoundEQ = true;
                 IsSoundNahimic = false;
 
                 OnPropertyChanged("IsSoundDevice");
@@ -247,8 +252,7 @@ namespace Library.ViewModel
             if (this.SoundManager.ProductFunction == ProductFunction.SOUND_NAHIMIC)
             {
                 IsSoundDevice = false;
-                // Only this branch also clears IsSoundEQ, which has no change notification of its
-                // own and relies on the calls below.
+                // IsSoundEQ has no change notification of its own and relies on the calls below.
                 IsSoundEQ = false;
                 IsSoundNahimic = true;
 
