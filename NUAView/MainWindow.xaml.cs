@@ -24,12 +24,6 @@ using System.Windows.Automation.Provider;
 using Library.Model;
 using Library.ViewModel;
 
-
-using MyNetLibrary.View.CustomControl;
-using System.Windows.Automation.Peers;
-using System.Windows.Automation.Provider;
-using MyNetLibrary.View.CustomControl;
-
 namespace NUA.View
 {
     /// <summary>
@@ -54,7 +48,7 @@ namespace NUA.View
 
         private System.Windows.Forms.ContextMenu contextMenu1;
         private System.Windows.Forms.MenuItem menuItem1Exit;
-        private System.Windows.Forms.MenuItem menuItem2_;
+        private System.Windows.Forms.MenuItem menuItem2Separator;
         private System.Windows.Forms.MenuItem menuItem3Show;
         private static Mutex _mutex = null;
         private NotifyIcon _notifyIcon = new NotifyIcon();
@@ -148,14 +142,14 @@ namespace NUA.View
             }
             contextMenu1 = new ContextMenu();
             menuItem1Exit = new MenuItem();
-            menuItem2_ = new MenuItem();
+            menuItem2Separator = new MenuItem();
             menuItem3Show = new MenuItem();
             
             contextMenu1.MenuItems.AddRange(
                         new MenuItem[] { menuItem1Exit });
 
             contextMenu1.MenuItems.AddRange(
-                        new MenuItem[] { menuItem2_ });
+                        new MenuItem[] { menuItem2Separator });
 
             contextMenu1.MenuItems.AddRange(
                         new MenuItem[] { menuItem3Show });
@@ -164,8 +158,8 @@ namespace NUA.View
             menuItem1Exit.Text = "Exit";
             menuItem1Exit.Click += menuItem1_Click;
 
-            menuItem2_.Index = 0;
-            menuItem2_.Text = "-";
+            menuItem2Separator.Index = 0;
+            menuItem2Separator.Text = "-";
 
             menuItem3Show.Index = 0;
             menuItem3Show.Text = "Show";
