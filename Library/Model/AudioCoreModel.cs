@@ -158,24 +158,24 @@ namespace Library.Model
                             // The form factor is compared as a uint against Audiodevice. Speakers
                             // maps to the speaker field, SPDIF to S/PDIF, Microphone to the mic
                             // and LineLevel to line-in. Every other form factor is ignored.
-                            uint aa = (uint)ps.GetValue(n).Value;
+                            uint formFactor = (uint)ps.GetValue(n).Value;
 
-                            if (aa == (uint)Audiodevice.Speakers)
+                            if (formFactor == (uint)Audiodevice.Speakers)
                             {
                                 _deviceSPEAKER = _DevList[i];
                                 _audioSpeakerID = _DevList[i].ID;
                             }
-                            if (aa == (uint)Audiodevice.SPDIF)
+                            if (formFactor == (uint)Audiodevice.SPDIF)
                             {
                                 _deviceSPDIF = _DevList[i];
                                 _audioSpdifID = _DevList[i].ID;
                             }
-                            if (aa == (uint)Audiodevice.Microphone)
+                            if (formFactor == (uint)Audiodevice.Microphone)
                             {
                                 _deviceMIC = _DevList[i];
                                 _audioMicID = _DevList[i].ID;
                             }
-                            if (aa == (uint)Audiodevice.LineLevel)
+                            if (formFactor == (uint)Audiodevice.LineLevel)
                             {
                                 _deviceLINE = _DevList[i];
                                 _audioLineID = _DevList[i].ID;
@@ -1062,24 +1062,24 @@ namespace Library.Model
 
                         if (key1.Equals(key))
                         {
-                            uint aa = (uint)ps.GetValue(n).Value;
+                            uint formFactor = (uint)ps.GetValue(n).Value;
 
-                            if (aa == (uint)Audiodevice.Speakers)
+                            if (formFactor == (uint)Audiodevice.Speakers)
                             {
                                 _deviceSPEAKER = _DevList[i];
                                 _audioSpeakerID = _DevList[i].ID;
                             }
-                            if (aa == (uint)Audiodevice.SPDIF)
+                            if (formFactor == (uint)Audiodevice.SPDIF)
                             {
                                 _deviceSPDIF = _DevList[i];
                                 _audioSpdifID = _DevList[i].ID;
                             }
-                            if (aa == (uint)Audiodevice.Microphone)
+                            if (formFactor == (uint)Audiodevice.Microphone)
                             {
                                 _deviceMIC = _DevList[i];
                                 _audioMicID = _DevList[i].ID;
                             }
-                            if (aa == (uint)Audiodevice.LineLevel)
+                            if (formFactor == (uint)Audiodevice.LineLevel)
                             {
                                 _deviceLINE = _DevList[i];
                                 _audioLineID = _DevList[i].ID;

@@ -38,9 +38,9 @@ namespace Library.Model
         #endregion Variable_XMOS_basic_header
 
         #region Variable_XMOS_setting_value
-        _FadeIn fedin;
+        _FadeIn fadeIn;
 
-        _FadeOut fedout;
+        _FadeOut fadeOut;
 
         _SpeedATime speedatime;
 
@@ -50,7 +50,7 @@ namespace Library.Model
 
         _SpeedOff speedoff;
 
-        _Direction direct;
+        _Direction direction;
 
         _Filter filter;
 
@@ -233,11 +233,11 @@ namespace Library.Model
 
             // No flag is set here, so these defaults are sent only for a group whose setter raises
             // its flag.
-            fedin._fadeInHighByte_9 = 0x00;
-            fedin._fadeInLowByte_10 = 0x00;
+            fadeIn._fadeInHighByte_9 = 0x00;
+            fadeIn._fadeInLowByte_10 = 0x00;
 
-            fedout._fadeOutHighByte_12 = 0x00;
-            fedout._fadeOutLowByte_13 = 0x00;
+            fadeOut._fadeOutHighByte_12 = 0x00;
+            fadeOut._fadeOutLowByte_13 = 0x00;
 
 
             speedatime._speedATimeHighByte_15 = 0x00;
@@ -249,7 +249,7 @@ namespace Library.Model
             speedoff._speedOffHighByte_24 = 0x00;
             speedoff._speedOffLowByte_25 = 0x00;
 
-            direct._direction_27 = 0x00;
+            direction._direction_27 = 0x00;
 
             filter._filter_29 = 0x00;
 
@@ -284,14 +284,14 @@ namespace Library.Model
 
 
 
-            _usbSetCommand[8] = fedin._fadeInFlag_8;
-            _usbSetCommand[9] = fedin._fadeInHighByte_9;
-            _usbSetCommand[10] = fedin._fadeInLowByte_10;
+            _usbSetCommand[8] = fadeIn._fadeInFlag_8;
+            _usbSetCommand[9] = fadeIn._fadeInHighByte_9;
+            _usbSetCommand[10] = fadeIn._fadeInLowByte_10;
 
 
-            _usbSetCommand[11] = fedout._fadeOutFlag_11;
-            _usbSetCommand[12] = fedout._fadeOutHighByte_12;
-            _usbSetCommand[13] = fedout._fadeOutLowByte_13;
+            _usbSetCommand[11] = fadeOut._fadeOutFlag_11;
+            _usbSetCommand[12] = fadeOut._fadeOutHighByte_12;
+            _usbSetCommand[13] = fadeOut._fadeOutLowByte_13;
 
             _usbSetCommand[14] = speedatime._speedATimeFlag_14;
             _usbSetCommand[15] = speedatime._speedATimeHighByte_15;
@@ -310,8 +310,8 @@ namespace Library.Model
             _usbSetCommand[24] = speedoff._speedOffHighByte_24;
             _usbSetCommand[25] = speedoff._speedOffLowByte_25;
 
-            _usbSetCommand[26] = direct._directionFlag_26;
-            _usbSetCommand[27] = direct._direction_27;
+            _usbSetCommand[26] = direction._directionFlag_26;
+            _usbSetCommand[27] = direction._direction_27;
 
             _usbSetCommand[28] = filter._filterFlag_28;
             _usbSetCommand[29] = filter._filter_29;
@@ -426,9 +426,9 @@ namespace Library.Model
         /// </summary>
         public void SetFadeInvalue(byte byHTime, byte byLTime)
         {
-            this.fedin._fadeInFlag_8 = 0x01;
-            this.fedin._fadeInHighByte_9 = byHTime;
-            this.fedin._fadeInLowByte_10 = byLTime;
+            this.fadeIn._fadeInFlag_8 = 0x01;
+            this.fadeIn._fadeInHighByte_9 = byHTime;
+            this.fadeIn._fadeInLowByte_10 = byLTime;
 
             Send_USB_Command();
         }
@@ -438,9 +438,9 @@ namespace Library.Model
         #region USB transfer fadeout value and send
         public void SetFadeOutvalue(byte byHTime, byte byLTime)
         {
-            this.fedout._fadeOutFlag_11 = 0x01;//this 0x01
-            this.fedout._fadeOutHighByte_12 = byHTime;
-            this.fedout._fadeOutLowByte_13 = byLTime;
+            this.fadeOut._fadeOutFlag_11 = 0x01;//this 0x01
+            this.fadeOut._fadeOutHighByte_12 = byHTime;
+            this.fadeOut._fadeOutLowByte_13 = byLTime;
 
             Send_USB_Command();
         }
@@ -498,9 +498,9 @@ namespace Library.Model
         #region USB transfer direction value and send
         public void SetDirection(byte bySet)//方向
         {
-            this.direct._directionFlag_26 = 0x01;//this 0x01
+            this.direction._directionFlag_26 = 0x01;//this 0x01
 
-            direct._direction_27 = bySet;
+            direction._direction_27 = bySet;
 
             Send_USB_Command();
         }
@@ -627,9 +627,9 @@ namespace Library.Model
             }
 
 
-            _usbGetCommand[0] = 0xEA;
-            _usbGetCommand[1] = 0x01;
-            _usbGetCommand[2] = 0x20;
+            _usbGetCommand[0] = BasicCmdheader._byte_0;
+            _usbGetCommand[1] = BasicCmdheader._byte_1;
+            _usbGetCommand[2] = BasicCmdheader._byte_2;
             _usbGetCommand[3] = 0x00;
             _usbGetCommand[4] = 0x00;
             _usbGetCommand[5] = 0x00;

@@ -109,7 +109,7 @@ namespace Library.ViewModel
                 ledMode = value;
                 Settings.Default.LED_select = ledMode;
                 myLedMode.SelectLed_Mode = ledMode;
-                bool F = false;
+                bool found = false;
                 // The loop looks for the saved entry for the chosen mode and loads it through the
                 // public setters. Each setter also sends its value to the device and saves the
                 // whole profile again.
@@ -124,7 +124,7 @@ namespace Library.ViewModel
                         SpeedBTime = modeProfiles._speedBTime;
                         SpeedOnTime = modeProfiles._speedOnTime;
                         SpeedOffTime = modeProfiles._speedOffTime;
-                        Direction = (byte)(modeProfiles._direction_27);
+                        Direction = modeProfiles._direction_27;
                         Filter = modeProfiles._filter_29;
                         BrightnessA = modeProfiles._brightnessA_34;
                         BrightnessB = modeProfiles._brightnessB_40;
@@ -137,13 +137,13 @@ namespace Library.ViewModel
                         BtnColorA = "#FF" + modeProfiles._colorA_R.ToString("X02") + modeProfiles._colorA_G.ToString("X02") + modeProfiles._colorA_B.ToString("X02");
                         BtnColorB = "#FF" + modeProfiles._colorB_R.ToString("X02") + modeProfiles._colorB_G.ToString("X02") + modeProfiles._colorB_B.ToString("X02");
                         BtnColorC = "#FF" + modeProfiles._colorC_R.ToString("X02") + modeProfiles._colorC_G.ToString("X02") + modeProfiles._colorC_B.ToString("X02");
-                        F = true;
+                        found = true;
                     }
                 }
                 // When no saved entry matches, the current profile values are given the new mode
                 // number and added to the list. The colour and timing defaults below then
                 // overwrite it through the setters.
-                if (!F)
+                if (!found)
                 {
                     modeProfiles._mode = ledMode;
                     ledProfile.Items.Add(modeProfiles);

@@ -114,18 +114,18 @@ namespace Library.ViewModel
 
             SetupVMASIOCurrentSampleRate = AudioASIO.CurrentSampleRate.ToString()+" Hz";
 
-            ulong Luency;
-            decimal Dluency;
+            ulong latencyMicroseconds;
+            decimal latencyHundredths;
 
             // The latency in microseconds, rounded to hundredths of a millisecond.
-            Luency = AudioASIO.InputLatency * 1000000 / AudioASIO.CurrentSampleRate;
-            Dluency = DivAndRound(Luency, 10);
-            SetupVmASIOinputLatency = AudioASIO.InputLatency.ToString() + " samples  ( " + ((uint)(Dluency / 100)).ToString() + "." + ((uint)(Dluency % 100)).ToString("00") + " ms )";
+            latencyMicroseconds = AudioASIO.InputLatency * 1000000 / AudioASIO.CurrentSampleRate;
+            latencyHundredths = DivAndRound(latencyMicroseconds, 10);
+            SetupVmASIOinputLatency = AudioASIO.InputLatency.ToString() + " samples  ( " + ((uint)(latencyHundredths / 100)).ToString() + "." + ((uint)(latencyHundredths % 100)).ToString("00") + " ms )";
 
 
-            Luency = AudioASIO.OutputLatency * 1000000 / AudioASIO.CurrentSampleRate;
-            Dluency = DivAndRound(Luency, 10);
-            SetupVmASIOoutputLatenvy = AudioASIO.OutputLatency.ToString() + " samples  ( " + ((uint)(Dluency / 100)).ToString() + "." + ((uint)(Dluency % 100)).ToString("00") + " ms )";
+            latencyMicroseconds = AudioASIO.OutputLatency * 1000000 / AudioASIO.CurrentSampleRate;
+            latencyHundredths = DivAndRound(latencyMicroseconds, 10);
+            SetupVmASIOoutputLatenvy = AudioASIO.OutputLatency.ToString() + " samples  ( " + ((uint)(latencyHundredths / 100)).ToString() + "." + ((uint)(latencyHundredths % 100)).ToString("00") + " ms )";
 
             if (AudioASIO.OptionsSafeMode== TUSBAUDIO_ASIO_OPT_SAFE_MODE)
                 _setupVMASIOsafemode =true;
