@@ -258,69 +258,49 @@ namespace Library.Model
             {
                 if (isInitialized == true)
                 {
-                    UInt32 result;
-
-
                     // The status is discarded, so usbLibinfoASIO may remain at its default values.
-                    result = TUsbAudioApiDll.TUSBAUDIO_GetASIOInstanceInfo(0, usbLibinfoASIO);
+                    TUsbAudioApiDll.TUSBAUDIO_GetASIOInstanceInfo(0, usbLibinfoASIO);
                 }
             }
             else if (gApiLimit192.IsInitialized == true)
             {
                 if (isInitialized == true)
                 {
-                    UInt32 result;
-
-
-                    result = TUsbAudioApiDllLimit192.TUSBAUDIO_GetASIOInstanceInfo(0, usbLibinfoASIO);
+                    TUsbAudioApiDllLimit192.TUSBAUDIO_GetASIOInstanceInfo(0, usbLibinfoASIO);
                 }
             }
             else if (gApiNoLimit.IsInitialized == true)
             {
                 if (isInitialized == true)
                 {
-                    UInt32 result;
-
-
-                    result = TUsbAudioApiDllNolimit.TUSBAUDIO_GetASIOInstanceInfo(0, usbLibinfoASIO);
+                    TUsbAudioApiDllNolimit.TUSBAUDIO_GetASIOInstanceInfo(0, usbLibinfoASIO);
                 }
             }
         }
 
         public void SetASIO(uint _currentSampleRate, uint _bufferSize, uint _options)
         {
-            TUsbAudioASIOInstanceInfo asiOinst = new TUsbAudioASIOInstanceInfo();
-
             if (gApi.IsInitialized == true)
             {
                 if (isInitialized == true)
                 {
-                    UInt32 result;
-
-
                     // The status is discarded, so callers cannot tell whether the buffer size was
                     // accepted.
-                    result = TUsbAudioApiDll.TUSBAUDIO_SetASIOBufferPreferredSize(0, _currentSampleRate, _bufferSize, _options);
+                    TUsbAudioApiDll.TUSBAUDIO_SetASIOBufferPreferredSize(0, _currentSampleRate, _bufferSize, _options);
                 }
             }
             else if (gApiLimit192.IsInitialized == true)
             {
                 if (isInitialized == true)
                 {
-                    UInt32 result;
-
-
-                    result = TUsbAudioApiDllLimit192.TUSBAUDIO_SetASIOBufferPreferredSize(0, _currentSampleRate, _bufferSize, _options);
+                    TUsbAudioApiDllLimit192.TUSBAUDIO_SetASIOBufferPreferredSize(0, _currentSampleRate, _bufferSize, _options);
                 }
             }
             else if (gApiNoLimit.IsInitialized == true)
             {
                 if (isInitialized == true)
                 {
-                    UInt32 result;
-
-
-                    result = TUsbAudioApiDllNolimit.TUSBAUDIO_SetASIOBufferPreferredSize(0, _currentSampleRate, _bufferSize, _options);
+                    TUsbAudioApiDllNolimit.TUSBAUDIO_SetASIOBufferPreferredSize(0, _currentSampleRate, _bufferSize, _options);
                 }
             }
         }

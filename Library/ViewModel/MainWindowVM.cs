@@ -115,11 +115,6 @@ namespace Library.ViewModel
         public static readonly int WM_LEDSYNC = RegisterWindowMessage("DeviceSyncMessage");
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            if (msg == WM_LEDSYNC)
-            {
-                uint msg1 = (uint)(int)(lParam);
-                uint msg2 = (uint)(int)(lParam);
-            }
             // Returning zero without setting handled lets normal window processing go on for every
             // message.
             return IntPtr.Zero;

@@ -93,14 +93,14 @@ namespace Library.ViewModel
             usbLib.GetFWVersion();
             Fwversion = usbLib.AudioDeviceFWVersion;
 
-            uCurFWversion = (uint)usbLib.VersionLow;
+            uCurFWversion = usbLib.VersionLow;
 
             try
             {
                 if (uNewFWversion > uCurFWversion)
                     IsNewFwVersion = true;
 
-                if (((uint)usbLib.VersionHigh == 0)&&((uint)usbLib.VersionLow == 0))
+                if ((usbLib.VersionHigh == 0)&&(usbLib.VersionLow == 0))
                     IsNewFwVersion = false;
             }
             catch { }

@@ -612,12 +612,10 @@ namespace Library.ViewModel
 
         public ICommand CmdSoundDevice_Loaded { get; set; }
         /// <summary>
-        /// This only touches the singleton, which creates AudioCoreModel.Instance if it has not
-        /// been used yet.
+        /// Does nothing: the myCoreAudio field has already created AudioCoreModel.Instance.
         /// </summary>
         private void SoundDevice_Loaded(object obj)
         {
-            var tmp2 = myCoreAudio;
         }
 
         public ICommand CmdSetSpeaker { get; }

@@ -37,7 +37,7 @@ namespace Library.ViewModel
         /// </summary>
         AudioEQModel eqSetting = new AudioEQModel();
         // Sound EQ
-        EQProfile eqProfile1 = Settings.Default.EQGroup1 as EQProfile;
+        EQProfile eqProfile1 = Settings.Default.EQGroup1;
         /// <summary>
         /// The application preset currently selected in the active custom group. The band setters
         /// change this copy and then write it back into eqSelectGroup.Items at selectProfileIndex.
@@ -52,7 +52,7 @@ namespace Library.ViewModel
         /// The default curve profile. It is read before eqProfile1 in the constructor because
         /// restoring selection 0 reads its bands.
         /// </summary>
-        EQProfile eqProfile0 = Settings.Default.EQGroup0 as EQProfile;
+        EQProfile eqProfile0 = Settings.Default.EQGroup0;
         FWEQSGroupSetting eqG0AppSet = new FWEQSGroupSetting();
         EQAppSetting defappEQ;
         AudioCoreModel myCoreAudio = AudioCoreModel.Instance;
@@ -83,8 +83,8 @@ namespace Library.ViewModel
                 Settings.Default.IsUpgradeRequired = false;
 
                 Settings.Default.Save();
-                eqProfile1 = Settings.Default.EQGroup1 as EQProfile;
-                eqProfile0 = Settings.Default.EQGroup0 as EQProfile;
+                eqProfile1 = Settings.Default.EQGroup1;
+                eqProfile0 = Settings.Default.EQGroup0;
             }
 
             // First run or empty settings: build group 0 with one all-zero entry and persist it at
