@@ -84,9 +84,9 @@ namespace Library.Model
         {
             // This reuses the set buffer. Bytes 3-8 get new values (byte 6 = 0x01, byte 8 = 0x00),
             // and these stay in place until the next SetEQCommand rewrites bytes 0-2, 6 and 8.
-            _usbSetCommand[0] = 0xEA;
-            _usbSetCommand[1] = 0x01;
-            _usbSetCommand[2] = 0x30;
+            _usbSetCommand[0] = bySetJalnovexXmosCmd;
+            _usbSetCommand[1] = bySetJalnovexXmosCmd1;
+            _usbSetCommand[2] = bySetJalnovexXmosCmd2;
             _usbSetCommand[3] = 0x00;
             _usbSetCommand[4] = 0x00;
             _usbSetCommand[5] = 0x00;

@@ -2304,7 +2304,7 @@ namespace Library.ViewModel
             {
                 if (value)
                 {
-                    NahimicReverbFilter = 0;
+                    NahimicReverbFilter = (int)ReverbFilter.Studio;
                     if (IsNahimicReverb)
                     {
                         NahimicReverbOnOff = "STUDIO";
@@ -2336,7 +2336,7 @@ namespace Library.ViewModel
             {
                 if (value)
                 {
-                    NahimicReverbFilter = 1;
+                    NahimicReverbFilter = (int)ReverbFilter.Theater;
                     if (IsNahimicReverb)
                     {
                         NahimicReverbOnOff = "THEATER";
@@ -2367,7 +2367,7 @@ namespace Library.ViewModel
             {
                 if (value)
                 {
-                    NahimicReverbFilter = 2;
+                    NahimicReverbFilter = (int)ReverbFilter.Live;
                     if (IsNahimicReverb)
                     {
                         NahimicReverbOnOff = "LIVE";
@@ -2398,7 +2398,7 @@ namespace Library.ViewModel
             {
                 if (value)
                 {
-                    NahimicReverbFilter = 3;
+                    NahimicReverbFilter = (int)ReverbFilter.Cave;
                     if (IsNahimicReverb)
                     {
                         NahimicReverbOnOff = "CAVE";
@@ -2429,7 +2429,7 @@ namespace Library.ViewModel
             {
                 if (value)
                 {
-                    NahimicReverbFilter = 4;
+                    NahimicReverbFilter = (int)ReverbFilter.Church;
                     if (IsNahimicReverb)
                     {
                         NahimicReverbOnOff = "CHURCH";
@@ -2460,7 +2460,7 @@ namespace Library.ViewModel
             {
                 if (value)
                 {
-                    NahimicReverbFilter = 5;
+                    NahimicReverbFilter = (int)ReverbFilter.Stadium;
                     if (IsNahimicReverb)
                     {
                         NahimicReverbOnOff = "STADIUM";
@@ -2600,7 +2600,7 @@ namespace Library.ViewModel
                 // cases in the getter map them back to labels.
                 if (value)
                 {
-                    NahimicCompressorFilter = 2;
+                    NahimicCompressorFilter = (int)SmartVolumeFilter.Softer;
 
                     isnahimicCompressorSOFTER = value;
                     isnahimicCompressorBALANCED = !value;
@@ -2625,7 +2625,7 @@ namespace Library.ViewModel
             {
                 if (value)
                 {
-                    NahimicCompressorFilter = 1;
+                    NahimicCompressorFilter = (int)SmartVolumeFilter.Balanced;
 
                     isnahimicCompressorSOFTER = !value;
                     isnahimicCompressorBALANCED = value;
@@ -2650,7 +2650,7 @@ namespace Library.ViewModel
             {
                 if (value)
                 {
-                    NahimicCompressorFilter = 0;
+                    NahimicCompressorFilter = (int)SmartVolumeFilter.Louder;
 
                     isnahimicCompressorSOFTER = !value;
                     isnahimicCompressorBALANCED = !value;
