@@ -67,7 +67,7 @@ namespace Library.ViewModel
             if (ledProfile == null)
             {
                 ledProfile = new LedProfile();
-                LedMode = 4;
+                LedMode = (int)LedType.Rainbow;
             }
             else
             {
@@ -161,29 +161,29 @@ namespace Library.ViewModel
                     // and red defaults.
                     switch (ledMode)
                     {
-                        case 6: // mode 6 (Mist)
+                        case (int)LedType.Mist:
                             CmdColorBViewModel = Color.FromArgb(0, 0, 0);
                             BtnColorB = "#FF" + 0.ToString("X02") + 0.ToString("X02") + 0.ToString("X02");
                             break;
-                        case 0: // mode 0 (OFF)
+                        case (int)LedType.OFF:
                             break;
-                        case 1: //mode 1 (ON)
+                        case (int)LedType.ON:
                             break;
-                        case 2: //mode 2 (Pluse)
+                        case (int)LedType.Pluse:
                             break;
-                        case 3: // mode 3（Breathing）
+                        case (int)LedType.Breathing:
                             break;
-                        case 4: // mode 4（Ranibow）
+                        case (int)LedType.Rainbow:
                             break;
-                        case 5: // mode 5（Wave）
+                        case (int)LedType.Wave:
                             break;
-                        case 7: // mode 7（Sonic）
+                        case (int)LedType.Sonic:
                             break;
-                        case 8: //mode 8（Lightning）
+                        case (int)LedType.Lightning:
                             break;
-                        case 9: //mode 9（Firework）
+                        case (int)LedType.Firework:
                             break;
-                        case 10: //mode 10（Frequency）
+                        case (int)LedType.Frequency:
                             break;
                     }
 
@@ -287,13 +287,13 @@ namespace Library.ViewModel
             {
                 speedATime = value;
                 // Breathing keeps speed B equal to speed A, so one slider drives both phases.
-                if (ledMode == 3)//Breathing
+                if (ledMode == (int)LedType.Breathing)
                 {
                     SpeedBTime = value;
                 }
                 // Mist copies speed A into speed B and both fades, so every one of those setters
                 // also runs and saves the profile on each change.
-                if (ledMode == 6)//Mist
+                if (ledMode == (int)LedType.Mist)
                 {
                     SpeedBTime = value;
                     FadeInTime = value;
@@ -329,7 +329,7 @@ namespace Library.ViewModel
             {
                 speedOnTime = value;
                 // Pulse mirrors the on time into the off time, which gives an even on/off cycle.
-                if (ledMode == 2)//Pluse
+                if (ledMode == (int)LedType.Pluse)
                 {
                     SpeedOffTime = speedOnTime;
                 }
@@ -528,7 +528,7 @@ namespace Library.ViewModel
             {
                 brightnessA = value;
                 // Breathing mirrors brightness A into B, in the same way as its speeds.
-                if (ledMode == 3) //Breathing
+                if (ledMode == (int)LedType.Breathing)
                 {
                     BrightnessB = brightnessA;
                 }
@@ -606,7 +606,7 @@ namespace Library.ViewModel
             }
             // The reset finishes by selecting Rainbow again, which pushes the reset values to the
             // device through the setters.
-            LedMode = 4;
+            LedMode = (int)LedType.Rainbow;
         }
 
         /// <summary>
